@@ -209,3 +209,30 @@ public class MoviEnemy : MonoBehaviour
         return false;
     }
 }
+
+public enum SetSpeed
+{
+    easy,
+    normal,
+    hard
+}
+
+public enum SetSelectCountMy
+{
+    random,
+    maxCount
+}
+
+public enum SetSelEnemy
+{
+    allEnemy,
+    onlyUser,
+    nearestEnemy
+}
+
+public enum SetSelecCountEnemy
+{
+    random,
+    maxCount,
+    minCount
+}

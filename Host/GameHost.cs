@@ -71,7 +71,7 @@ public static class GameHost
     /// Presses on the first cell, passes over the others in turn and releases, with the pointer on
     /// the cell under it; a last "-" releases off any cell. Drag messages go to the pressed cell.
     /// </summary>
-    public static void Drag(string[] cells)
+    static void Drag(string[] cells)
     {
         List<Kletka> all = GameLogik.singlton.allListKletka;
         Kletka[] path = cells.Select(c => c == "-" ? null : all[int.Parse(c)]).ToArray();
@@ -96,7 +96,7 @@ public static class GameHost
     }
 
     /// <summary>As a UI button or an animation event: the argument is given as the method's parameter type.</summary>
-    public static void Send(string objectName, string method, string arg)
+    static void Send(string objectName, string method, string arg)
     {
         GameObject go = GameObject.Find(objectName);
         object value = null;
@@ -273,7 +273,7 @@ public static class GameHost
     }
 
     /// <summary>What the screen shows: cells, groups in flight, panels and the animated objects.</summary>
-    public static string Screen()
+    static string Screen()
     {
         StringBuilder s = new StringBuilder();
         GameLogik gl = Object.FindObjectOfType<GameLogik>();

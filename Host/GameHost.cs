@@ -75,13 +75,12 @@ public static class GameHost
     {
         List<Kletka> all = GameLogik.singlton.allListKletka;
         Kletka[] path = cells.Select(c => c == "-" ? null : all[int.Parse(c)]).ToArray();
-        Message(path[0], "OnMouseEnter");
-        Message(path[0], "OnMouseDown");
-        Message(path[0], "OnMouseDrag");
-        for (int i = 1; i < path.Length; i++)
+        for (int i = 0; i < path.Length; i++)
         {
-            Message(path[i - 1], "OnMouseExit");
+            if (i > 0) { Message(path[i - 1], "OnMouseExit"); }
+            Input.mousePosition = path[i] == null ? new Vector3(100, 100, 0) : path[i].transform.position;
             Message(path[i], "OnMouseEnter");
+            if (i == 0) { Message(path[0], "OnMouseDown"); }
             Message(path[0], "OnMouseDrag");
         }
         Message(path[0], "OnMouseUp");
@@ -89,8 +88,7 @@ public static class GameHost
 
     static void Message(Kletka kl, string method)
     {
-        if (kl == null) { Input.mousePosition = new Vector3(100, 100, 0); return; }
-        Input.mousePosition = kl.transform.position;
+        if (kl == null) { return; }
         kl.gameObject.SendMessage(method);
         Step();
     }

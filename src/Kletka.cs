@@ -358,7 +358,7 @@ public class Kletka : MonoBehaviour
         if (gl.drag && gl.selectList.Contains(this) && currentVirus != Whose.none)
         {
             gl.selectList.Remove(this);
-            SetObvodka(false); ;
+            SetObvodka(false);
         }
     }
 

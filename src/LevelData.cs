@@ -13,9 +13,9 @@ public class LevelData : MonoBehaviour
         for (int i = 0; i < listInst.Count; i++)
         {
             // Empty slots are skipped.
-            if (listInst[i] == null) { continue; };
+            if (listInst[i] == null) { continue; }
 
-            GameObject go = Instantiate(GameLogik.singlton.prefabKletka, listInst[i].transform.position, listInst[i].transform.rotation) as GameObject;
+            GameObject go = Instantiate(GameLogik.singlton.prefabKletka, listInst[i].transform.position, listInst[i].transform.rotation);
             Kletka kl = go.GetComponent<Kletka>();
             kl.currentVirus = listInst[i].currentVirus;
             kl.countKletka = listInst[i].startCount;

@@ -60,11 +60,11 @@ public class MoviEnemy : MonoBehaviour
                 gl.GameOverEnemy(this);
                 break;
             }
-            Kletka enEnemyKletka = Selectenemy(selEnemy, selecCountEnemy, selektKletka);
+            Kletka enemyKletka = Selectenemy(selEnemy, selecCountEnemy, selektKletka);
 
             // With no target and no other colour's group in flight, the rival stops moving but is
             // not reported out.
-            if (enEnemyKletka == null && !FindMolecul(false))
+            if (enemyKletka == null && !FindMolecul(false))
             {
                 vigre = false;
                 break;
@@ -72,9 +72,9 @@ public class MoviEnemy : MonoBehaviour
 
             // Both picks must exist and differ. nearestEnemy can pick an own cell, which then gets
             // reinforced.
-            if (selektKletka != null && enEnemyKletka != null && selektKletka != enEnemyKletka && selektKletka.currentVirus == nameEnemy)
+            if (selektKletka != null && enemyKletka != null && selektKletka != enemyKletka && selektKletka.currentVirus == nameEnemy)
             {
-                selektKletka.InstMolecul(enEnemyKletka.gameObject);
+                selektKletka.InstMolecul(enemyKletka.gameObject);
             }
 
             yield return new WaitForSeconds(Random.Range(minTimer, maxTimer));

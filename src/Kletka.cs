@@ -207,16 +207,16 @@ public class Kletka : MonoBehaviour
     {
         Vector3 dir = _targetPos - _pos;
 
-        float grag_1 = Vector3.Angle(Vector3.up, dir);
-        float grag_2 = Vector3.Angle(Vector3.right, dir);
+        float gradUp = Vector3.Angle(Vector3.up, dir);
+        float gradRight = Vector3.Angle(Vector3.right, dir);
 
-        if (grag_2 <= 90)
+        if (gradRight <= 90)
         {
-            return grag_1;
+            return gradUp;
         }
         else
         {
-            return 360 - grag_1;
+            return 360 - gradUp;
         }
     }
 

@@ -226,10 +226,10 @@ public class Kletka : MonoBehaviour
         float alfa_angle = _angle * Mathf.Deg2Rad;
 
         // Считаем координаты точки.
-        float x = transform.position.x + Mathf.Sin(alfa_angle) * radius;
+        float x = centr.x + Mathf.Sin(alfa_angle) * radius;
         // Sine for x and cosine for y match the clockwise-from-up angle, so 90 degrees lands one
         // radius to the right.
-        float y = transform.position.y + Mathf.Cos(alfa_angle) * radius;
+        float y = centr.y + Mathf.Cos(alfa_angle) * radius;
         float z = 0;
 
         return new Vector3(x, y, z);

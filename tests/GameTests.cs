@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job started as the program starts it, through GameHost's scenes and commands.
+/// Each part of the game started as the program starts it, through GameHost's scenes and commands.
 /// </summary>
 public class GameTests
 {

@@ -1,7 +1,5 @@
 // A plain stand-in of the Unity engine, written from the game's callers: not Unity itself.
-// Nothing is drawn, played or simulated: each component keeps what the scripts set on it.
-using System.Collections.Generic;
-
+// Nothing is drawn, played or simulated: components keep what the scripts set on them for the host to show.
 namespace UnityEngine
 {
     public class Camera : Component
@@ -37,11 +35,10 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
+    /// <summary>No animation is played, so its parameters are not kept.</summary>
     public class Animator : Component
     {
-        Dictionary<string, int> ints = new Dictionary<string, int>();
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
+        public void SetInteger(string name, int value) { }
     }
 
     public enum ForceMode2D { Force, Impulse }

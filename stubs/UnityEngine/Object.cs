@@ -22,7 +22,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = Instantiate(original);
-            GameObject root = copy as GameObject ?? ((Component)(Object)copy).gameObject;
+            GameObject root = Root(copy);
             root.transform.position = position;
             root.transform.rotation = rotation;
             return copy;
@@ -34,7 +34,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject root = original as GameObject ?? ((Component)(Object)original).gameObject;
+            GameObject root = Root(original);
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             Collect(root, map);
             foreach (object copy in map.Values)
@@ -52,6 +52,8 @@ namespace UnityEngine
             Engine.Add(rootCopy);
             return (T)map[original];
         }
+
+        static GameObject Root(Object o) { return o as GameObject ?? ((Component)o).gameObject; }
 
         static void Collect(GameObject go, Dictionary<object, object> map)
         {
